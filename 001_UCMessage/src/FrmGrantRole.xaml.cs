@@ -135,8 +135,7 @@ namespace UCMessage
         public static void splitSet(double w, double h, double px, double py, Separator lb)
         {
             lb.Width = 700 * w / width_d;
-            // Only the width is scaled. The top offset uses the separator's current Height, which
-            // is not set here.
+            lb.Height = 2 * h / heigth_d;
             lb.Margin = new Thickness(px * (w - lb.Width) / 128, py * (h - lb.Height) / 256, 0, 0);
         }
 
@@ -334,9 +333,9 @@ namespace UCMessage
 
         private bool isNumberic(string message)
         {
-            // In .NET, \d also matches Unicode decimal digits outside 0-9.
+            // Only the ASCII digits 0-9: \d would also pass full-width and other Unicode digits.
             System.Text.RegularExpressions.Regex rex =
-              new System.Text.RegularExpressions.Regex(@"^\d+$");
+              new System.Text.RegularExpressions.Regex(@"^[0-9]+$");
             if (rex.IsMatch(message))
             {
                 return true;
