@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Common;
 using System.Windows.Interop;
+using UCMessage;
 
 namespace UCDataDetail
 {
@@ -411,8 +412,7 @@ namespace UCDataDetail
                     {
                         if (m_sort3 == 1)
                         {
-                            // Size is compared as the property's own type, so the resulting order
-                            // follows that type and not the file's byte size.
+                            // Size is the file's byte count, so this orders the files by size.
                             DetaiList = DetaiList.OrderByDescending(p => p.Size).ToList();
                             m_sort3 = 2;
                         }
