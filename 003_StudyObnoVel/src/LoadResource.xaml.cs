@@ -210,6 +210,7 @@ namespace StudyObnoVel
                 if (null != msg && "0" == msg.Status && "1005" == msg.Error_Code)
                 {
                     FrmMessage frmMessage = new FrmMessage(1, msg.Msg);
+                    frmMessage.ShowDialog();
                     Application.Current.Shutdown();
                 }
                 else

@@ -523,11 +523,11 @@
          }
          private void openoldppt(object sender, DoWorkEventArgs e)
          {
-             ComMethod.DescFile(m_oldpath, m_outfilepath + m_oldname);
+             ComMethod.DescFile(m_oldpath, System.IO.Path.Combine(m_outfilepath, m_oldname));
          }
          private void openppt(object sender, DoWorkEventArgs e)
          {
-             ComMethod.DescFile(m_path, m_outfilepath + m_filename);
+             ComMethod.DescFile(m_path, System.IO.Path.Combine(m_outfilepath, m_filename));
          }
          
          private void image_return_MouseDown(object sender, MouseButtonEventArgs e)
