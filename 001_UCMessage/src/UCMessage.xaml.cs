@@ -187,23 +187,8 @@ namespace UCMessage
         /// </summary>
         private void returnData(baseinfo ret, string type)
         {
-            if (ret == null)
-            {
-                FrmMessage fm = new FrmMessage(1, MessageInfo.msg9001);
-                fm.ShowDialog();
-            }
-            else if (ret.Status == "1")
-            {
-                if (loadsysmsg != null)
-                    loadsysmsg(ret.Msg, type);
-            }
-            else
-            {
-                FrmMessage fm = new FrmMessage(1, ret.Msg);
-                fm.ShowDialog();
-                if (ret.Status == "0" && ret.Error_Code == "1005")
-                    Application.Current.Shutdown();
-            }
+            if (FrmMessage.IsSuccess(ret) && loadsysmsg != null)
+                loadsysmsg(ret.Msg, type);
         }
 
         private void lb_sys_MouseDown(object sender, RoutedEventArgs e)

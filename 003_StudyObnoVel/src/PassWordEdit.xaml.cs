@@ -31,25 +31,11 @@ namespace StudyObnoVel
                 fm.ShowDialog();
                 return;
             }
-            baseinfo ret = Service.Post_ChangePassword(@global.G_token, oldpsw, newpsw);
-            if (ret == null)
-            {
-                fm = new FrmMessage(1, MessageInfo.msg9001);
-                fm.ShowDialog();
-            }
-            else if (ret.Status == "1")
+            if (FrmMessage.IsSuccess(Service.Post_ChangePassword(@global.G_token, oldpsw, newpsw)))
             {
                 fm = new FrmMessage(0, "密码修改成功！");
                 fm.ShowDialog();
                 Close();
-            }
-            else
-            {
-                //token失效，通知用户重新登陆并关闭程序
-                fm = new FrmMessage(1, ret.Msg);
-                fm.ShowDialog();
-                if (ret.Status == "0" && ret.Error_Code == "1005")
-                    Application.Current.Shutdown();
             }
         }
 

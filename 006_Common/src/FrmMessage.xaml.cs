@@ -34,6 +34,20 @@ namespace Common
             Position.ImageNoZoom(252, 88, 194, 250, img_ok);
         }
 
+        /// <summary>
+        /// 服务器返回是否成功（Status "1"）；否则提示（无法连接时 msg9001），token 失效（1005）时关闭程序
+        /// </summary>
+        public static bool IsSuccess(baseinfo ret)
+        {
+            if (ret != null && ret.Status == "1")
+                return true;
+            FrmMessage fm = new FrmMessage(1, ret == null ? MessageInfo.msg9001 : ret.Msg);
+            fm.ShowDialog();
+            if (ret != null && ret.Status == "0" && ret.Error_Code == "1005")
+                Application.Current.Shutdown();
+            return false;
+        }
+
         private void img_ok_MouseDown(object sender, MouseButtonEventArgs e)
         {
             Close();

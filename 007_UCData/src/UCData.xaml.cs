@@ -108,23 +108,8 @@ namespace UCData
         /// </summary>
         private void returnData(baseinfo ret, int type)
         {
-            if (ret == null)
-            {
-                FrmMessage fm = new FrmMessage(1, MessageInfo.msg9001);
-                fm.ShowDialog();
-            }
-            else if (ret.Status == "1")
-            {
-                if (loadres != null)
-                    loadres(ret.Msg, type);
-            }
-            else
-            {
-                FrmMessage fm = new FrmMessage(1, ret.Msg);
-                fm.ShowDialog();
-                if (ret.Status == "0" && ret.Error_Code == "1005")
-                    Application.Current.Shutdown();
-            }
+            if (FrmMessage.IsSuccess(ret) && loadres != null)
+                loadres(ret.Msg, type);
         }
 
         private void list_folder_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -11,18 +11,19 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.Script.Serialization;
+using Common;
 
 namespace StudyCloudServer
 {
-    #region 数据文件
+    #region 数据文件（课程分类、教材、课件、名言、回复用 Common 的模型）
     public class Data
     {
         public string Sub_Id { get; set; }
         public string Sub_Tel { get; set; }
         public List<Account> Accounts { get; set; }
-        public List<Category> Categories { get; set; }
+        public List<licate> Categories { get; set; }
         public List<Notice> Notices { get; set; }
-        public List<Quote> Quotes { get; set; }
+        public List<mingyan> Quotes { get; set; }
         public List<Resource> Resources { get; set; }
         public List<Question> Questions { get; set; }
     }
@@ -36,26 +37,6 @@ namespace StudyCloudServer
         public bool PswExpired { get; set; }
         public string Phone { get; set; }
     }
-    public class Category
-    {
-        public string ID { get; set; }
-        public List<List<Book>> Lib_Arr { get; set; }
-    }
-    public class Book
-    {
-        public string ID { get; set; }
-        public string Lib_Name { get; set; }
-        public string Lib_Img { get; set; }
-        public List<Lesson> Les_Arr { get; set; }
-    }
-    public class Lesson
-    {
-        public string ID { get; set; }
-        public string Les_Name { get; set; }
-        public string File_Name { get; set; }
-        public string File_Path { get; set; }
-        public string Version { get; set; }
-    }
     public class Notice
     {
         public string ID { get; set; }
@@ -63,11 +44,6 @@ namespace StudyCloudServer
         public string Msg_Content { get; set; }
         public string Created_at { get; set; }
         public List<string> ReadBy { get; set; }
-    }
-    public class Quote
-    {
-        public string Content { get; set; }
-        public string Author { get; set; }
     }
     /// <summary>
     /// a folder (Path null) or a file under oss/ (Path), in the folder Pid (0: the root)
@@ -93,13 +69,7 @@ namespace StudyCloudServer
         /// "1": a reply the user has not read
         /// </summary>
         public string Is_Read { get; set; }
-        public List<Reply> Replies { get; set; }
-    }
-    public class Reply
-    {
-        public string Name { get; set; }
-        public string Content { get; set; }
-        public string Created_at { get; set; }
+        public List<questionreply> Replies { get; set; }
     }
     #endregion
 
@@ -257,7 +227,7 @@ namespace StudyCloudServer
                     Save();
                     return Ok("", null);
                 case "lesson":
-                    Book book = data.Categories.SelectMany(c => c.Lib_Arr).SelectMany(g => g).FirstOrDefault(b => b.ID == f["lib_id"]);
+                    teachbookall book = data.Categories.SelectMany(c => c.Lib_Arr).SelectMany(g => g).FirstOrDefault(b => b.ID == f["lib_id"]);
                     if (book == null)
                         return Fail("1004", "教材不存在");
                     return Ok("", book.Les_Arr);
@@ -267,7 +237,7 @@ namespace StudyCloudServer
                     if (string.IsNullOrEmpty(f["content"]))
                         return Fail("1006", "反馈内容不能为空");
                     string id = (data.Questions.Select(q => int.Parse(q.ID)).DefaultIfEmpty(0).Max() + 1).ToString();
-                    data.Questions.Add(new Question { ID = id, User = user, Content = f["content"], Created_at = Now(), Is_Read = "0", Replies = new List<Reply>() });
+                    data.Questions.Add(new Question { ID = id, User = user, Content = f["content"], Created_at = Now(), Is_Read = "0", Replies = new List<questionreply>() });
                     Save();
                     return Ok("反馈成功", null);
                 case "question_detail":
@@ -279,7 +249,7 @@ namespace StudyCloudServer
                     {
                         if (string.IsNullOrEmpty(f["content"]))
                             return Fail("1006", "回复内容不能为空");
-                        question.Replies.Add(new Reply { Name = user, Content = f["content"], Created_at = Now() });
+                        question.Replies.Add(new questionreply { Name = user, Content = f["content"], Created_at = Now() });
                         Save();
                         return Ok("回复成功", null);
                     }
