@@ -104,6 +104,15 @@ namespace UCData
         }
 
         /// <summary>
+        /// 窗口打开时已显示（课程章节的“教学资源”）：加载资源文件夹列表
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (Visibility == Visibility.Visible)
+                m_Type = 0;
+        }
+
+        /// <summary>
         /// 成功的返回交给 loadresource；失败时提示，token 失效（1005）时关闭程序
         /// </summary>
         private void returnData(baseinfo ret, int type)
