@@ -126,6 +126,11 @@
              uCErWeiMa1.Visibility = Visibility.Visible;
          }
  
+         private void uCErWeiMa1_MouseDown(object sender, MouseButtonEventArgs e)
+         {
+             uCErWeiMa1.Visibility = Visibility.Hidden;
+         }
+ 
          private void img_top4_MouseDown(object sender, MouseButtonEventArgs e)
          {
              StudentStudy temp = new StudentStudy();
