@@ -25,6 +25,7 @@ namespace Common
             ib.Stretch = Stretch.Fill;
             this.Background = ib;
             lb_title.Content = type == 0 ? "成功" : "提示";
+            // 以下为 640x372 的设计像素，Viewbox 随窗口大小缩放
             Position.LableNoZoom(24, 200, 40, 42.6, 20, lb_title);
             txt_msg.Text = msg;
             txt_msg.FontSize = 24;
