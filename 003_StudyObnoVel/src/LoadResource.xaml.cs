@@ -216,6 +216,7 @@ namespace StudyObnoVel
                 else
                 {
                     FrmMessage frmMessage = new FrmMessage(1, MessageInfo.msg9001);
+                    frmMessage.ShowDialog();
                 }
 
             }
