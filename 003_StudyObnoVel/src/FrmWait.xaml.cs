@@ -13,7 +13,12 @@ namespace StudyObnoVel
         {
             InitializeComponent();
             this.Title = @global.ProjectName;
-            bg.RunWorkerCompleted += (s, e) => Close();
+            bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bg_RunWorkerCompleted);
+        }
+
+        private void bg_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            Close();
         }
     }
 }

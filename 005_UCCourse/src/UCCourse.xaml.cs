@@ -92,7 +92,7 @@ namespace UCCourse
                     img.Source = PubMethod.getImageSourceByPath(path);
                 sp.Children.Add(img);
                 sp.Children.Add(new TextBlock { Text = book.Lib_Name, FontSize = 22, TextAlignment = TextAlignment.Center, TextWrapping = TextWrapping.Wrap });
-                sp.MouseLeftButtonDown += book_MouseLeftButtonDown;
+                sp.MouseLeftButtonDown += new MouseButtonEventHandler(book_MouseLeftButtonDown);
                 panel_books.Children.Add(sp);
             }
         }

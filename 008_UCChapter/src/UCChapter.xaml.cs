@@ -106,17 +106,20 @@ namespace UCChapter
             {
                 string type = getType(les);
                 DockPanel row = new DockPanel { Margin = new Thickness(0, 6, 0, 6) };
-                Button btn = new Button { Content = type == "1" ? "打开" : "下载", FontSize = 22, Width = 140, Padding = new Thickness(10, 4, 10, 4) };
-                btn.Click += (s, e) =>
-                {
-                    if (ppt != null)
-                        ppt(les.File_Name, les.File_Path, type, les.Version, les.ID);
-                };
+                Button btn = new Button { Content = type == "1" ? "打开" : "下载", FontSize = 22, Width = 140, Padding = new Thickness(10, 4, 10, 4), Tag = les };
+                btn.Click += new RoutedEventHandler(btn_Click);
                 DockPanel.SetDock(btn, Dock.Right);
                 row.Children.Add(btn);
                 row.Children.Add(new TextBlock { Text = les.Les_Name, FontSize = 24, VerticalAlignment = VerticalAlignment.Center });
                 panel_lessons.Children.Add(row);
             }
+        }
+
+        private void btn_Click(object sender, RoutedEventArgs e)
+        {
+            lesson les = (lesson)((Button)sender).Tag;
+            if (ppt != null)
+                ppt(les.File_Name, les.File_Path, getType(les), les.Version, les.ID);
         }
     }
 }
