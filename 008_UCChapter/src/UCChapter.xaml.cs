@@ -106,7 +106,7 @@ namespace UCChapter
             {
                 string type = getType(les);
                 DockPanel row = new DockPanel { Margin = new Thickness(0, 6, 0, 6) };
-                Button btn = new Button { Content = type == "1" ? "打开" : "下载", FontSize = 22, Width = 140, Padding = new Thickness(10, 4, 10, 4), Tag = les };
+                Button btn = new Button { Content = type == "1" ? "打开" : "下载", FontSize = 22, Width = 140, Padding = new Thickness(10, 4, 10, 4), Tag = les, CommandParameter = type };
                 btn.Click += new RoutedEventHandler(btn_Click);
                 DockPanel.SetDock(btn, Dock.Right);
                 row.Children.Add(btn);
@@ -117,9 +117,10 @@ namespace UCChapter
 
         private void btn_Click(object sender, RoutedEventArgs e)
         {
-            lesson les = (lesson)((Button)sender).Tag;
+            Button btn = (Button)sender;
+            lesson les = (lesson)btn.Tag;
             if (ppt != null)
-                ppt(les.File_Name, les.File_Path, getType(les), les.Version, les.ID);
+                ppt(les.File_Name, les.File_Path, (string)btn.CommandParameter, les.Version, les.ID);
         }
     }
 }
