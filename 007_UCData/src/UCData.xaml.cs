@@ -101,6 +101,7 @@ namespace UCData
             InitializeComponent();
             uCDataDetail1.loadresourcedetail += new LoadResourceDetail(loadresourcedetail);
             uCDataDetail1.downloadfiledetail += new DownLoadFileDetail(downloadfiledetail);
+            this.Loaded += new RoutedEventHandler(UserControl_Loaded);
         }
 
         /// <summary>
