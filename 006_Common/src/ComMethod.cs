@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
@@ -18,9 +17,6 @@ namespace Common
         /// 程序工作目录（带末尾分隔符）
         /// </summary>
         public static string basePath = Environment.CurrentDirectory + Path.DirectorySeparatorChar;
-
-        private static double width_d = 1920;
-        private static double heigth_d = 1080;
 
         /// <summary>
         /// 课件加密的密钥（服务器上的课件以此加密保存）
@@ -163,21 +159,11 @@ namespace Common
 
         #region 主窗口各模块的位置和大小
         /// <summary>
-        /// 按 1920x1080 设计尺寸缩放，左边距为剩余宽度的 px/128，上边距为剩余高度的 py/256
-        /// </summary>
-        private static void UserControlSet(double uw, double uh, double w, double h, double px, double py, UserControl uc)
-        {
-            uc.Width = uw * w / width_d;
-            uc.Height = uh * h / heigth_d;
-            uc.Margin = new Thickness(px * (w - uc.Width) / 128, py * (h - uc.Height) / 256, 0, 0);
-        }
-
-        /// <summary>
         /// 课程（教材）模块
         /// </summary>
         public static void StudentStudyBookTab(double w, double h, double px, double py, UserControl uc)
         {
-            UserControlSet(1700, 800, w, h, px, py, uc);
+            Position.Zoom(1700, 800, w, h, px, py, uc);
         }
 
         /// <summary>
@@ -185,7 +171,7 @@ namespace Common
         /// </summary>
         public static void StudentStudyData(double w, double h, double px, double py, UserControl uc)
         {
-            UserControlSet(1120, 700, w, h, px, py, uc);
+            Position.Zoom(1120, 700, w, h, px, py, uc);
         }
 
         /// <summary>
@@ -193,7 +179,7 @@ namespace Common
         /// </summary>
         public static void StudentStudyMessage(double w, double h, double px, double py, UserControl uc)
         {
-            UserControlSet(1700, 800, w, h, px, py, uc);
+            Position.Zoom(1700, 800, w, h, px, py, uc);
         }
 
         /// <summary>
@@ -201,7 +187,7 @@ namespace Common
         /// </summary>
         public static void StudentStudyErWeiMa(double w, double h, double px, double py, UserControl uc)
         {
-            UserControlSet(400, 450, w, h, px, py, uc);
+            Position.Zoom(400, 450, w, h, px, py, uc);
         }
         #endregion
     }

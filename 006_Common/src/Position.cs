@@ -42,11 +42,16 @@ namespace Common
             NoZoom(w, h, left, top, psw);
         }
 
+        internal static void Zoom(double w, double h, double actualW, double actualH, double px, double py, FrameworkElement fe)
+        {
+            fe.Width = w * actualW / width_d;
+            fe.Height = h * actualH / heigth_d;
+            fe.Margin = new Thickness(px * (actualW - fe.Width) / 128, py * (actualH - fe.Height) / 256, 0, 0);
+        }
+
         public static void ImageZoom(double w, double h, double actualW, double actualH, double px, double py, Image img)
         {
-            img.Width = w * actualW / width_d;
-            img.Height = h * actualH / heigth_d;
-            img.Margin = new Thickness(px * (actualW - img.Width) / 128, py * (actualH - img.Height) / 256, 0, 0);
+            Zoom(w, h, actualW, actualH, px, py, img);
         }
 
         /// <summary>
@@ -61,10 +66,8 @@ namespace Common
 
         public static void LableZoom(double w, double h, double font, double actualW, double actualH, double px, double py, Label lb)
         {
-            lb.Width = w * actualW / width_d;
-            lb.Height = h * actualH / heigth_d;
             lb.FontSize = font * actualW / width_d;
-            lb.Margin = new Thickness(px * (actualW - lb.Width) / 128, py * (actualH - lb.Height) / 256, 0, 0);
+            Zoom(w, h, actualW, actualH, px, py, lb);
         }
     }
 }
