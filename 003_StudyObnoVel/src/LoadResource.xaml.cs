@@ -47,11 +47,14 @@ namespace StudyObnoVel
             probarset(m_width, m_height, 11, 69, pbDown);
             m_savepath = SavePath;
             // This probe issues a full GET and closes it, then DownloadHttpFile requests the same
-            // URL again. If the probe fails, no download starts and the window cannot be closed.
+            // URL again. If no download starts, the window closes once shown and the caller reports
+            // the failure.
             if (HttpFileExist(DownPath))
             {
                 DownloadHttpFile(DownPath, SavePath);
             }
+            if (!m_isdownload)
+                Dispatcher.BeginInvoke(new Action(Close));
             
 
         }
@@ -65,38 +68,58 @@ namespace StudyObnoVel
             WebRequest wRequest;
             WebResponse response = null;
             wRequest = WebRequest.Create(http_url);
-            response = wRequest.GetResponse();
+            try
+            {
+                response = wRequest.GetResponse();
+            }
+            catch (WebException)
+            {
+            }
             if (response == null)
             {
                 return;
             }
 
-            // The bar's Maximum is the byte count from the Content-Length header, and
-            // SetProgressBar only finishes once the value equals it exactly. A response without
-            // that header reports -1, so completion would never be reached.
+            // The bar's Maximum is the byte count from the Content-Length header (-1, shown as 0,
+            // when the header is missing); the final update sets it to the bytes actually written.
             pbDown.Maximum = response.ContentLength;
+            m_isdownload = true;
             ThreadPool.QueueUserWorkItem(obj =>
             {
-                Stream stream = response.GetResponseStream();
-                // FileMode.Create truncates any existing file at the save path before writing.
-                Stream stream2 = new FileStream(save_url, FileMode.Create);
-                byte[] buffer = new byte[1024];
-                long currentDownloadSize = 0;
-                // The first read is done before the loop so an empty body leaves the file empty
-                // and posts no progress at all. In that case the window never closes by itself.
-                int size = stream.Read(buffer, 0, buffer.Length);
-                while (size > 0)
+                Stream stream = null;
+                Stream stream2 = null;
+                try
                 {
-                    stream2.Write(buffer, 0, size);
-                    currentDownloadSize += size;
-                    // This runs on a pool thread, so the count is marshalled to the UI dispatcher.
-                    // The long is boxed and passed to a delegate taking a double. The final call
-                    // carries the total size, which is what triggers encryption and closing.
-                    pbDown.Dispatcher.BeginInvoke(new ProgressBarSetter(SetProgressBar), currentDownloadSize);
-                    size = stream.Read(buffer, 0, buffer.Length);
+                    stream = response.GetResponseStream();
+                    // FileMode.Create truncates any existing file at the save path before writing.
+                    stream2 = new FileStream(save_url, FileMode.Create);
+                    byte[] buffer = new byte[1024];
+                    long currentDownloadSize = 0;
+                    int size = stream.Read(buffer, 0, buffer.Length);
+                    while (size > 0)
+                    {
+                        stream2.Write(buffer, 0, size);
+                        currentDownloadSize += size;
+                        size = stream.Read(buffer, 0, buffer.Length);
+                        // This runs on a pool thread, so the count is marshalled to the UI dispatcher.
+                        // The long is boxed and passed to a delegate taking a double.
+                        if (size > 0)
+                            pbDown.Dispatcher.BeginInvoke(new ProgressBarSetter(SetProgressBar), currentDownloadSize);
+                    }
+                    stream.Close();
+                    stream2.Close();
+                    // Only after the file is closed, the final update carries the total size as
+                    // Maximum too, which is what triggers encryption and closing (an empty body too).
+                    pbDown.Dispatcher.BeginInvoke(new Action(() => { pbDown.Maximum = currentDownloadSize; SetProgressBar(currentDownloadSize); }));
                 }
-                stream.Close();
-                stream2.Close();
+                catch (Exception)
+                {
+                    // A read or write failed (network, disk): the streams are closed and the window closes
+                    // with G_IsDownLoad still false, so the caller reports the failure.
+                    if (stream != null) stream.Close();
+                    if (stream2 != null) stream2.Close();
+                    pbDown.Dispatcher.BeginInvoke(new Action(() => { m_isdownload = false; Close(); }));
+                }
             });
         }
 
@@ -154,9 +177,9 @@ namespace StudyObnoVel
                 this.lb_bfb.Content = str + "%";
             }
 
-            // The ratio is compared with 1 exactly, so closing depends on the summed reads
-            // equalling Maximum. For 2048 bytes, two 1024-byte reads give 2048/2048 = 1.
-            if (value / this.pbDown.Maximum == 1)
+            // Only the final update, sent after the file is closed, has the value equal to
+            // Maximum (for an empty body both are 0).
+            if (value == this.pbDown.Maximum)
             {
                 this.lb5.Content = "数据缓存中.....";
                 // 下载完成
@@ -168,9 +191,7 @@ namespace StudyObnoVel
                     // 文件下载完成以后，删除掉原始资源压缩文件
                     if (System.IO.File.Exists(m_savepath))
                     {
-                        // Encryption runs on the UI thread after the writer's last BeginInvoke.
-                        // The stream2.Close on the pool thread can still race with this read of
-                        // the same file.
+                        // Encryption runs on the UI thread after the writer has closed the file.
                         ComMethod.EncryptFile(m_savepath, EncryPath);
                         // The plain package is removed only after EncryptFile returns. If it
                         // throws, the original stays on disk.
@@ -359,10 +380,10 @@ namespace StudyObnoVel
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Closing is refused while the global flag is false, so the window stays open until a
-            // download sets it. The flag is global, so an earlier completed download also lets
-            // this window close.
-            if (!@global.G_IsDownLoad)
+            // Closing is refused while a download runs and the global flag is false, so the window
+            // stays open until the download sets it or fails. The flag is global, so an earlier
+            // completed download also lets this window close.
+            if (m_isdownload && !@global.G_IsDownLoad)
             {
                 FrmMessage frmMessage = new FrmMessage(1, MessageInfo.msg0007);
                 frmMessage.Show();
