@@ -113,6 +113,9 @@ namespace StudyObnoVel
         /// <param name="e"></param>
         void Timer_Tick(object sender, EventArgs e)
         {
+            // Stopping first turns the repeating DispatcherTimer into a one-shot delay, so no tick
+            // runs again while the dialogs below are open.
+            _timer.Stop();
             List<sysMessage> sysMessagelist = new List<sysMessage>();
             baseinfo retinfo = Service.Post_SysMessageList(@global.G_token);
             if (retinfo != null && retinfo.Status == "1")
@@ -127,7 +130,7 @@ namespace StudyObnoVel
                     sysMessagelist = sysMessagelist.FindAll(p => p.ReadStatus == "0");
                 }
             }
-            else if (retinfo.Status == "0" && retinfo.Error_Code == "1005")
+            else if (retinfo != null && retinfo.Status == "0" && retinfo.Error_Code == "1005")
             {
                 FrmMessage frText = new FrmMessage(1, retinfo.Msg);
                 frText.ShowDialog();
@@ -161,9 +164,6 @@ namespace StudyObnoVel
                     }
                 }
             }
-            // Stopping here turns the repeating DispatcherTimer into a one-shot delay. Removing
-            // this line would poll the server every second.
-            _timer.Stop();
         }
 
         private teachbookall getTeachBookAll(string bookid)
@@ -486,6 +486,7 @@ namespace StudyObnoVel
                 FrmMessage frText = new FrmMessage(1, info.Msg);
                 frText.ShowDialog();
                 Application.Current.Shutdown();
+                return;
             }
 
             // Cleared before the download dialog opens, so the value read afterwards can only
@@ -793,7 +794,7 @@ namespace StudyObnoVel
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
                 @global.G_lessonInfo = serializer.Deserialize<lessonInfo>(retInfo.Msg);
             }
-            else if (retInfo.Status == "0" && retInfo.Error_Code == "1005")
+            else if (retInfo != null && retInfo.Status == "0" && retInfo.Error_Code == "1005")
             {
                 FrmMessage frText = new FrmMessage(1, retInfo.Msg);
                 frText.ShowDialog();
