@@ -300,6 +300,11 @@
             _timer.Start();
          }
 
+         private void Window_Closed(object sender, EventArgs e)
+         {
+             _timer.Stop();
+         }
+
          private void Timer_Tick(object sender, EventArgs e)
          {
              List<Common.sysMessage> m_sysmessage = new List<Common.sysMessage>();
@@ -468,6 +473,7 @@
                                  frmmessage = new FrmMessage(1, temp.Msg);
                                  frmmessage.ShowDialog();
                                  System.Windows.Application.Current.Shutdown();
+                                 return;
                              }
                              try
                              {    
