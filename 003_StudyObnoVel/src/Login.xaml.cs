@@ -10,6 +10,8 @@ using System.Windows.Interop;
 using System.Windows.Shapes;
 using System.Web.Script.Serialization;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 namespace StudyObnoVel
 {
     /// <summary>
@@ -56,6 +58,10 @@ namespace StudyObnoVel
         string psw1 = string.Empty;
         string psw2 = string.Empty;
         string psw3 = string.Empty;
+        /// <summary>
+        /// 上次带入密码时的账号
+        /// </summary>
+        string fillname = null;
         #endregion
 
         #region 事件处理
@@ -333,19 +339,23 @@ namespace StudyObnoVel
         private void pswBox_GotFocus(object sender, RoutedEventArgs e)
         {
             txt_note.Visibility = Visibility.Hidden;
+            // 账号未变时保留已输入的密码和记住密码的选择
+            if (fillname == txt_name.Text.Trim())
+                return;
+            fillname = txt_name.Text.Trim();
             if (name1 == txt_name.Text.Trim())
             {
-                pswBox.Password = ComMethod.DecodeBase64(psw1);
+                pswBox.Password = DecodePsw(psw1);
                 m_Rember = true;
             }
             else if (name2 == txt_name.Text.Trim())
             {
-                pswBox.Password = ComMethod.DecodeBase64(psw2);
+                pswBox.Password = DecodePsw(psw2);
                 m_Rember = true;
             }
             else if (name3 == txt_name.Text.Trim())
             {
-                pswBox.Password = ComMethod.DecodeBase64(psw3);
+                pswBox.Password = DecodePsw(psw3);
                 m_Rember = true;
             }
             else
@@ -480,30 +490,30 @@ namespace StudyObnoVel
                 if (string.IsNullOrEmpty(name1) && string.IsNullOrEmpty(psw1))
                 {
                     ComMethod.IniWriteValue("info", "name1", txt_name.Text.Trim(), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
-                    ComMethod.IniWriteValue("info", "psw1", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw1", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
 
                 }
                 else if (txt_name.Text.Trim() == name1)
                 {
-                    ComMethod.IniWriteValue("info", "psw1", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw1", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
                 else  if (string.IsNullOrEmpty(name2) && string.IsNullOrEmpty(psw2))
                 {
                     ComMethod.IniWriteValue("info", "name2", txt_name.Text.Trim(), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
-                    ComMethod.IniWriteValue("info", "psw2", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw2", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
                 else if (txt_name.Text.Trim() == name2)
                 {
-                    ComMethod.IniWriteValue("info", "psw2", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw2", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
                 else  if (string.IsNullOrEmpty(name3) && string.IsNullOrEmpty(psw3))
                 {
                     ComMethod.IniWriteValue("info", "name3", txt_name.Text.Trim(), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
-                    ComMethod.IniWriteValue("info", "psw3", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw3", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
                 else if (txt_name.Text.Trim() == name3)
                 {
-                    ComMethod.IniWriteValue("info", "psw3", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw3", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
                 else
                 {
@@ -514,7 +524,7 @@ namespace StudyObnoVel
                     ComMethod.IniWriteValue("info", "psw2", psw3, System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
 
                     ComMethod.IniWriteValue("info", "name3", txt_name.Text.Trim(), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
-                    ComMethod.IniWriteValue("info", "psw3", ComMethod.EncodeBase64(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    ComMethod.IniWriteValue("info", "psw3", EncodePsw(pswBox.Password.Trim()), System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
                 }
 
 
@@ -522,6 +532,38 @@ namespace StudyObnoVel
             else
             {
                 ComMethod.IniWriteValue("config", "rember", "false", System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                // 不记住密码：删除该账号已保存的账号和密码
+                for (int i = 1; i <= 3; i++)
+                {
+                    if (ComMethod.IniReadValue("info", "name" + i, System.IO.Path.Combine(ComMethod.basePath, "pswd.ini")) == txt_name.Text.Trim())
+                    {
+                        ComMethod.IniWriteValue("info", "name" + i, string.Empty, System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                        ComMethod.IniWriteValue("info", "psw" + i, string.Empty, System.IO.Path.Combine(ComMethod.basePath, "pswd.ini"));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 记住的密码以当前 Windows 用户的数据保护（DPAPI）加密后保存
+        /// </summary>
+        private static string EncodePsw(string psw)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(psw), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// 解密记住的密码；旧版本只以 Base64 保存的密码照旧读出
+        /// </summary>
+        private static string DecodePsw(string psw)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(psw), null, DataProtectionScope.CurrentUser));
+            }
+            catch (CryptographicException)
+            {
+                return ComMethod.DecodeBase64(psw);
             }
         }
 
