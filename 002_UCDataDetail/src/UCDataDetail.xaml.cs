@@ -260,6 +260,7 @@ namespace UCDataDetail
                     FrmMessage fm = new FrmMessage(1, baseInfo.Msg);
                     fm.ShowDialog();
                     Application.Current.Shutdown();
+                    return;
                 }
 
                 // Type 1 tells subscribers that this is a single or final download.
@@ -352,6 +353,7 @@ namespace UCDataDetail
                         FrmMessage fm = new FrmMessage(1, baseInfo.Msg);
                         fm.ShowDialog();
                         Application.Current.Shutdown();
+                        return;
                     }
 
                     // Only the last file is sent with type 1, so subscribers can tell when the
@@ -371,13 +373,13 @@ namespace UCDataDetail
 
         private void GridViewColumnHeaderClickedHandler(object sender, RoutedEventArgs e)
         {
-            // Clicks on the header row's padding area have no column, so the check below covers
-            // them.
+            // Clicks on the header row's padding area have no column, and before a list is assigned
+            // there is nothing to sort; the check below covers both.
             if (e.OriginalSource is GridViewColumnHeader)
             {
                 GridViewColumn column = (e.OriginalSource as GridViewColumnHeader).Column;
 
-                if (column != null && column.Header != null)
+                if (column != null && column.Header != null && DetaiList != null)
                 {
                     //按名称排序
                     if (column.Header.ToString() == "文件名称")
