@@ -17,7 +17,7 @@ namespace InstallComponent
 
         protected void after( object sender, InstallEventArgs e ) {
             //--注册路径查找
-            RegistryKey reg = Registry.ClassesRoot.OpenSubKey( "StudyObnoVel", true );
+            using( RegistryKey reg = Registry.ClassesRoot.OpenSubKey( "StudyObnoVel", true ) )
             if( reg != null )           //--打开控件注册的bat文件
             {
                 // The stored Path is used as a folder prefix, so it must end with a separator for
@@ -32,7 +32,7 @@ namespace InstallComponent
 
         protected void afterun( object sender, InstallEventArgs e ) {
             //--注册路径查找
-            RegistryKey reg = Registry.ClassesRoot.OpenSubKey( "StudyObnoVel", true );
+            using( RegistryKey reg = Registry.ClassesRoot.OpenSubKey( "StudyObnoVel", true ) )
             if( reg != null )           //--删除整个课程目录
             {
                 string path = reg.GetValue( "Path" ).ToString( ); 
