@@ -36,8 +36,8 @@ namespace StudyObnoVel
             brush.Stretch = Stretch.Fill;
             this.Background = brush;
             // The size is scaled by m_width/1920. With m_width at 1920 this gives 816 by 390.
-            this.Width = 816 * m_width / 1920;
-            this.Height = 390 * m_height / 1080;
+            this.Width = 816 * m_width / width;
+            this.Height = 390 * m_height / heigth;
             Lb1Set(m_width, m_height, 23, 7, lb1);
             Lb2Set(m_width, m_height, 3, 26, lb2);
             Lb3Set(m_width, m_height, 42, 38, lb3);
