@@ -97,8 +97,8 @@ namespace UCDataDetail
         /// ascending, so clicks alternate.
         /// </summary>
         int m_sort1 = 1;//文件名称
-        int m_sort2 = 1;//大小
-        int m_sort3 = 1;//格式
+        int m_sort2 = 1;//格式
+        int m_sort3 = 1;//大小
         int m_sort4 = 1;//上传时间
 
         public UCDataDetail()
