@@ -583,7 +583,7 @@ namespace StudyObnoVel
         /// <param name="e"></param>
         private void img_exit_MouseDown(object sender, MouseButtonEventArgs e)
         {
-              img_exit.Source = img_exit.Source = ComMethod.getImageSourceByString("img/登录退出按钮d.png");
+              img_exit.Source = ComMethod.getImageSourceByString("img/登录退出按钮d.png");
 
             FrmExit frmexit = new FrmExit();
             frmexit.ShowDialog();

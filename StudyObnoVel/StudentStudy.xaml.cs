@@ -156,7 +156,7 @@ namespace StudyObnoVel
                         // After the user closes the dialog the notice is marked read on the
                         // server. Only this one notice changes, so the badge stays while more than
                         // one was unread.
-                        baseinfo info = Service.Post_ChangeStatus(@global.G_token, sysdata.ID);
+                        Service.Post_ChangeStatus(@global.G_token, sysdata.ID);
                         if (sysMessagelist.Count > 1)
                             img_newmessage.Visibility = Visibility.Visible;
                         else

@@ -104,7 +104,7 @@
          private void img_top1_MouseDown(object sender, MouseButtonEventArgs e)
          {
              Common.global.G_ReturnType = 0;
-             Common.global.G_TabType = ((Common.licate)Common.global.G_Licateall[0]).ID;
+             Common.global.G_TabType = Common.global.G_Licateall[0].ID;
              StudentStudy temp = new StudentStudy();
              temp.m_NewMessage = 0;
              temp.Show();

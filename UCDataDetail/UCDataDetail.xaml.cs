@@ -186,7 +186,7 @@ namespace UCDataDetail
 
         private void image_search_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            string file_name = textBox1.Text.ToString();
+            string file_name = textBox1.Text;
 
             // Searches inside the folder file_pid by name. An empty text box still sends the
             // request.
@@ -229,7 +229,7 @@ namespace UCDataDetail
             HwndSource hwndSource = PresentationSource.FromVisual(this) as HwndSource;
             System.Windows.Forms.IWin32Window win32Window = new SelectFolder(hwndSource.Handle);
             //Dialog show
-            System.Windows.Forms.DialogResult dialogResult = dialog.ShowDialog(win32Window);
+            dialog.ShowDialog(win32Window);
 
             string path = dialog.SelectedPath;
             // An empty path means the user cancelled the dialog, so nothing is downloaded.
@@ -327,7 +327,7 @@ namespace UCDataDetail
                 HwndSource hwndSource = PresentationSource.FromVisual(this) as HwndSource;
                 System.Windows.Forms.IWin32Window win32Window = new SelectFolder(hwndSource.Handle);
                 //Dialog show
-                System.Windows.Forms.DialogResult dialogResult = dialog.ShowDialog(win32Window);
+                dialog.ShowDialog(win32Window);
 
                 string path = dialog.SelectedPath;
                 if (string.IsNullOrEmpty(path))
