@@ -170,10 +170,10 @@ namespace StudyObnoVel
         {
             // An empty teachbookall is returned instead of null when nothing matches, so callers
             // get an object whose fields keep their defaults.
-            teachbookall teachboolall = new teachbookall();
+            teachbookall teachbook = new teachbookall();
             if (@global.G_Teachinfo == null || @global.G_Teachinfo.Lib_Arr == null || @global.G_Teachinfo.Lib_Arr.Count == 0)
             {
-                return teachboolall;
+                return teachbook;
             }
             for (int j = 0; j < @global.G_Teachinfo.Lib_Arr.Count; j++)
             {
@@ -189,7 +189,7 @@ namespace StudyObnoVel
             }
             // Reached when the ID is in no group; the caller still receives the non-null empty
             // object.
-            return teachboolall;
+            return teachbook;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace StudyObnoVel
         /// </summary>
         void showBook(string bookid)
         {
-            teachbookall teachboolall = getTeachBookAll(bookid);
+            teachbookall teachbook = getTeachBookAll(bookid);
             if (m_Type == 1)
             {
                 ChapterShiXun chapter = new ChapterShiXun();
@@ -206,11 +206,11 @@ namespace StudyObnoVel
                 chapter.M_CourseId = bookid;
                 // getTeachBookAll never returns null, so this branch always runs; for an unknown
                 // ID the chapter control receives empty book fields.
-                if (teachboolall != null)
+                if (teachbook != null)
                 {
-                    chapter.uCShiXunChapter1.m_LesAll = teachboolall.Les_Arr;
-                    chapter.uCShiXunChapter1.Lib_id = teachboolall.ID;
-                    chapter.uCShiXunChapter1.Lib_Name = teachboolall.Lib_Name;
+                    chapter.uCShiXunChapter1.m_LesAll = teachbook.Les_Arr;
+                    chapter.uCShiXunChapter1.Lib_id = teachbook.ID;
+                    chapter.uCShiXunChapter1.Lib_Name = teachbook.Lib_Name;
                     chapter.uCShiXunChapter1.Oss_Url = @global.G_Oss_Url;
                 }
                 // The chapter window is shown before this window closes, so the application keeps
@@ -223,11 +223,11 @@ namespace StudyObnoVel
                 Chapter chapter = new Chapter();
                 chapter.SelectType = @global.G_Type;
                 chapter.M_CourseId = bookid;
-                if (teachboolall != null)
+                if (teachbook != null)
                 {
-                    chapter.uCChapter1.m_LesAll = teachboolall.Les_Arr;
-                    chapter.uCChapter1.Lib_id = teachboolall.ID;
-                    chapter.uCChapter1.Lib_Name = teachboolall.Lib_Name;
+                    chapter.uCChapter1.m_LesAll = teachbook.Les_Arr;
+                    chapter.uCChapter1.Lib_id = teachbook.ID;
+                    chapter.uCChapter1.Lib_Name = teachbook.Lib_Name;
                     chapter.uCChapter1.Oss_Url = @global.G_Oss_Url;
                 }
                 chapter.Show();
